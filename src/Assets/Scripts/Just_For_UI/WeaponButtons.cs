@@ -2,6 +2,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.EventSystems;
 
+[DefaultExecutionOrder(-1)]
 public class WeaponButtons : MonoBehaviour, IPointerDownHandler
 {
     public GameObject weaponInfo;

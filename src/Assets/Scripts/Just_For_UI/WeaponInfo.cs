@@ -72,7 +72,7 @@ public class WeaponInfo : MonoBehaviour
         }
         else
         {
-            dmgScale = 2;
+            dmgScale = 1;
         }
 
         // Initial projectiles

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DispenserHandler : MonoBehaviour
+{
+    public int healthMax;
+}
