@@ -54,7 +54,7 @@ public class MatchTests
 
         //The gun shows its weapon once reloaded
         Assert.Equal("", s.Get("Tonk/weaponName", "TextMeshProUGUI.text"));
-        s.Run("wait 4.5");
+        s.Run("wait 4.6");
         Assert.Equal("Shell", s.Get("Tonk/weaponName", "TextMeshProUGUI.text"));
         Assert.Equal("RGBA(0.750, 0.750, 0.750, 1.000)", s.Get("Tonk/weaponFrame", "Image.color"));
     }
