@@ -128,7 +128,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Report(c.GetType().Name + "." + method, e.InnerException); }
         }
 
-        static void Report(string where, Exception e) => Console.WriteLine("Exception in " + where + ": " + e.GetType().Name + ": " + e.Message + e.StackTrace);
+        static void Report(string where, Exception e) => Console.WriteLine("Exception in " + where + ": " + e.GetType().Name + ": " + e.Message);
 
         internal static void Step(Routine r)
         {
