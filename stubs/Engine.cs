@@ -29,10 +29,10 @@ namespace UnityEngine
             return go;
         }
 
-        public static IEnumerable<GameObject> Hierarchy(GameObject go) =>
+        internal static IEnumerable<GameObject> Hierarchy(GameObject go) =>
             new[] { go }.Concat(go.transform.children.ToList().SelectMany(c => Hierarchy(c.gameObject)));
 
-        public static IEnumerable<T> Components<T>(bool activeOnly) where T : Component =>
+        internal static IEnumerable<T> Components<T>(bool activeOnly) where T : Component =>
             (SceneManager.active?.roots.ToList() ?? new List<GameObject>()).SelectMany(Hierarchy)
                 .Where(g => !activeOnly || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>().ToList());
 
