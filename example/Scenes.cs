@@ -197,6 +197,16 @@ public static class Scenes
         ui.sensitivityNumber = Add<TextMeshProUGUI>(ui.sensitivitySlider.gameObject, "Number");
         ui.sensitivityScopedSlider = Slider(canvas, "Scoped Sensitivity", 0.1f, 10);
         ui.sensitivityScopedNumber = Add<TextMeshProUGUI>(ui.sensitivityScopedSlider.gameObject, "Number");
+        //The labels as the designer typed them, for the sliders' starting values
+        ui.volumeNumber.text = "100%";
+        ui.sensitivityNumber.text = "0.1";
+        ui.sensitivityScopedNumber.text = "0.1 / 0.1";
+        //The settings menu's inspector joins each slider and dropdown to its handler
+        ui.volumeSlider.onValueChanged.AddListener(v => ui.SetVolume());
+        ui.sensitivitySlider.onValueChanged.AddListener(v => ui.SetSensitivity(ui.sensitivitySlider));
+        ui.sensitivityScopedSlider.onValueChanged.AddListener(v => ui.SetSensitivityScoped(ui.sensitivityScopedSlider));
+        ui.graphicsDropdown.onValueChanged.AddListener(v => ui.SetQuality());
+        ui.resolutionDropdown.onValueChanged.AddListener(v => ui.SetResolution());
 
         GameObject weapons = Obj("Weapons", canvas);
         ui.treeParent = Obj("Tree Parent", Obj("Viewport", weapons));
@@ -228,6 +238,7 @@ public static class Scenes
         Slider slider = Add<Slider>(parent, name);
         slider.minValue = min;
         slider.maxValue = max;
+        slider.value = 0; //Unity keeps a new slider's 0 within its range
         return slider;
     }
 }

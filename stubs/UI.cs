@@ -2,6 +2,17 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public class UnityEvent<T0>
+    {
+        System.Action<T0> listeners;
+        public void AddListener(System.Action<T0> call) => listeners += call;
+        public void Invoke(T0 arg) => listeners?.Invoke(arg);
+    }
+}
 
 namespace UnityEngine.UI
 {
@@ -14,8 +25,17 @@ namespace UnityEngine.UI
     public class Slider : Behaviour
     {
         public float minValue = 0, maxValue = 1;
+        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
         float current;
-        public float value { get => current; set => current = Mathf.Clamp(value, minValue, maxValue); }
+        public float value
+        {
+            get => current;
+            set
+            {
+                float clamped = Mathf.Clamp(value, minValue, maxValue);
+                if (clamped != current) { current = clamped; onValueChanged.Invoke(current); }
+            }
+        }
     }
 }
 
@@ -54,7 +74,9 @@ namespace TMPro
         }
 
         public List<OptionData> options = new List<OptionData>();
-        public int value;
+        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
+        int current;
+        public int value { get => current; set { if (value != current) { current = value; onValueChanged.Invoke(value); } } }
 
         public void ClearOptions() => options.Clear();
         public void AddOptions(List<string> newOptions) => options.AddRange(newOptions.Select(o => new OptionData { text = o }));

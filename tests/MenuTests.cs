@@ -25,15 +25,10 @@ public class MenuTests
         Session s = new Session();
         string shown = s.Run(@"frames 1
             set Canvas/Volume Slider.value -40
-            send Canvas UIControl.SetVolume
             set Canvas/Sensitivity Slider.value 2.345
-            send Canvas UIControl.SetSensitivity Canvas/Sensitivity
             set ""Canvas/Scoped Sensitivity"" Slider.value 5
-            send Canvas UIControl.SetSensitivityScoped ""Canvas/Scoped Sensitivity""
             set Canvas/Quality TMP_Dropdown.value 2
-            send Canvas UIControl.SetQuality
             set Canvas/Resolution TMP_Dropdown.value 0
-            send Canvas UIControl.SetResolution
             send Canvas UIControl.PressAndClick
             screen");
         Assert.Contains("Canvas/Volume/Number: 50%", shown);
@@ -45,11 +40,19 @@ public class MenuTests
         s.Run("send Canvas UIControl.HoldAndRelease");
         Assert.Equal("Hold and Release", PlayerPrefs.GetString("Inventory Preference"));
 
+        //Lowering the sensitivity below the scoped one brings the scoped one down to it
+        s.Run("set Canvas/Sensitivity Slider.value 1.2");
+        Assert.Equal("1.2", s.Get("Canvas/Scoped Sensitivity", "Slider.value"));
+        Assert.Equal("1.2 / 1.2", s.Get("Canvas/Scoped Sensitivity/Number", "TextMeshProUGUI.text"));
+        Assert.Equal(1.2f, PlayerPrefs.GetFloat("sensitivityScoped"));
+
         shown = new Session(s.prefs).Run("frames 1\nscreen");
         Assert.Contains("Canvas/Resolution: 0 1280 x 720", shown);
         Assert.Contains("Canvas/Quality: 2 High", shown);
         Assert.Contains("Canvas/Volume: -40", shown);
-        Assert.Contains("Canvas/Sensitivity: 2.35", shown);
+        Assert.Contains("Canvas/Volume/Number: 50%", shown);
+        Assert.Contains("Canvas/Sensitivity/Number: 1.2", shown);
+        Assert.Contains("Canvas/Scoped Sensitivity/Number: 1.2 / 1.2", shown);
     }
 
     [Fact]
