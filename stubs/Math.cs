@@ -118,6 +118,15 @@ namespace UnityEngine
             return new Quaternion(from.x * a + to.x * b, from.y * a + to.y * b, from.z * a + to.z * b, from.w * a + to.w * b);
         }
 
+        //The shortest turn from one direction to another
+        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+        {
+            Vector3 a = fromDirection.normalized, b = toDirection.normalized, axis = Vector3.Cross(a, b);
+            Quaternion q = new Quaternion(axis.x, axis.y, axis.z, 1 + a.x * b.x + a.y * b.y + a.z * b.z);
+            float length = (float)Math.Sqrt(Dot(q, q));
+            return new Quaternion(q.x / length, q.y / length, q.z / length, q.w / length);
+        }
+
         public static Quaternion LookRotation(Vector3 forward)
         {
             Vector3 f = forward.normalized;

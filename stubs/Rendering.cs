@@ -9,7 +9,19 @@ namespace UnityEngine
 
     public class MeshRenderer : Component
     {
-        public Material material;
+        public Material sharedMaterial;
+        Material instance;
+
+        //Reading the material gives this renderer a copy of its own, as Unity does; setting it shares the one given
+        public Material material
+        {
+            get
+            {
+                if (sharedMaterial != null && sharedMaterial != instance) { sharedMaterial = instance = new Material { name = sharedMaterial.name + " (Instance)" }; }
+                return sharedMaterial;
+            }
+            set => sharedMaterial = value;
+        }
     }
 
     public class ParticleSystem : Component

@@ -31,6 +31,12 @@ public class CombatTests
         //Numbers go once they have floated
         s.Run("wait 2.5");
         Assert.Empty(s.Roots("Damage Number(Clone)"));
+
+        //Heavy armor blocks more: 0.7, so 30 of 100 taken
+        s = new Session();
+        s.Run("frames 1\nset GameControl SaveInfo.loadout " + string.Join(" ", "001001001001001".Select(c => c == '1')) + "\nscene Firing Range\nframes 1");
+        s.Run("send GameControl GameControl.DealDamage Tonk 100\nframes 1");
+        Assert.Equal("495", s.Get("Tonk", "Initialization.healthCurrent"));
     }
 
     [Fact]
@@ -85,13 +91,13 @@ public class CombatTests
         Assert.False(enemy.isPlayer || enemy.isFriendly);
         Assert.Equal(1f, enemy.transform.position.y, 3);
         Assert.InRange(enemy.transform.position.x, -240, -10);
-        Assert.All(enemy.GetComponentsInChildren<MeshRenderer>(true), r => Assert.StartsWith("Red", r.material.name));
-        Assert.All(s.Roots("Tonk")[0].GetComponent<Initialization>().GetComponentsInChildren<MeshRenderer>(true), r => Assert.StartsWith("Blue", r.material.name));
+        Assert.All(enemy.GetComponentsInChildren<MeshRenderer>(true), r => Assert.StartsWith("Red", r.sharedMaterial.name));
+        Assert.All(s.Roots("Tonk")[0].GetComponent<Initialization>().GetComponentsInChildren<MeshRenderer>(true), r => Assert.StartsWith("Blue", r.sharedMaterial.name));
         Assert.False(enemy.cameraThirdPerson.activeSelf);
 
         GameObject tower = s.Roots("Tower").Single();
         Assert.True(tower.GetComponent<AIHandler>().isAI);
-        Assert.Equal("Red Mid", tower.transform.Find("Tower Barrel").GetComponent<MeshRenderer>().material.name);
+        Assert.Equal("Red Mid", tower.transform.Find("Tower Barrel").GetComponent<MeshRenderer>().sharedMaterial.name);
         Assert.False(tower.GetComponent<Initialization>().muzzleFlash.activeSelf);
     }
 

@@ -50,7 +50,7 @@ public class MatchTests
         Assert.Equal(30f, init.maxSpeed, 4);
         Assert.Equal(45f, init.turnRate, 4);
         Assert.Equal(750 + 100 + 510 + 40 + 100, init.totalMass);
-        Assert.StartsWith("Blue", tank.transform.Find("Turret - None").GetComponent<MeshRenderer>().material.name);
+        Assert.StartsWith("Blue", tank.transform.Find("Turret - None").GetComponent<MeshRenderer>().sharedMaterial.name);
 
         //The gun shows its weapon once reloaded
         Assert.Equal("", s.Get("Tonk/weaponName", "TextMeshProUGUI.text"));

@@ -114,9 +114,9 @@ public class GameControl : MonoBehaviour
         float x = Random.Range(-240, -10);
         float z = Random.Range(10, 240);
 
-        if (Physics.Raycast(new Vector3(x, 100, z), Vector3.down, out RaycastHit hit, 1000, LayerMask.NameToLayer ("Terrain")))
+        if (Physics.Raycast(new Vector3(x, 100, z), Vector3.down, out RaycastHit hit, 1000, 1 << LayerMask.NameToLayer ("Terrain")))
         {
-            Initialization tonkScript = Instantiate(Tonk, new Vector3(x, hit.point.y + 1, z), Quaternion.Euler(hit.normal.x, Random.Range(-180, 180), hit.normal.z)).GetComponent<Initialization>();
+            Initialization tonkScript = Instantiate(Tonk, new Vector3(x, hit.point.y + 1, z), Quaternion.FromToRotation(Vector3.up, hit.normal) * Quaternion.Euler(0, Random.Range(-180, 180), 0)).GetComponent<Initialization>();
             tonkScript.isPlayer = false;
             tonkScript.isFriendly = false;
             tonkScript.name = "Tonk";
@@ -228,9 +228,9 @@ public class GameControl : MonoBehaviour
         float x = Random.Range(-240, -10);
         float z = Random.Range(10, 240);
 
-        if (Physics.Raycast(new Vector3(x, 100, z), Vector3.down, out RaycastHit hit, 1000, LayerMask.NameToLayer ("Terrain")))
+        if (Physics.Raycast(new Vector3(x, 100, z), Vector3.down, out RaycastHit hit, 1000, 1 << LayerMask.NameToLayer ("Terrain")))
         {
-            Initialization tankScript = Instantiate(Tower, new Vector3(x, hit.point.y + 1, z), Quaternion.Euler(hit.normal.x, Random.Range(-180, 180), hit.normal.z)).GetComponent<Initialization>();
+            Initialization tankScript = Instantiate(Tower, new Vector3(x, hit.point.y + 1, z), Quaternion.FromToRotation(Vector3.up, hit.normal) * Quaternion.Euler(0, Random.Range(-180, 180), 0)).GetComponent<Initialization>();
             tankScript.isPlayer = false;
             tankScript.isFriendly= false;
             tankScript.GetComponent<AIHandler>().isAI = true;
@@ -370,7 +370,7 @@ public class GameControl : MonoBehaviour
 
         if (tObjectScript.armorBlock > 0 && tObjectScript.armor > 0)
         {
-            damageTaken = Mathf.RoundToInt(damageDealt * tObjectScript.armorBlock);
+            damageTaken = Mathf.RoundToInt(damageDealt * (1 - tObjectScript.armorBlock));
             tObjectScript.armor -= Mathf.RoundToInt(damageDealt);
             if (tObjectScript.armor < 0)
             {

@@ -89,9 +89,9 @@ public class WeaponInfo : MonoBehaviour
             {
                 projCount += wepRef.damage + wepRef.damageRange * dmgScale; // Initial bounce
 
-                for (int b = 0; b <= wepRef.bounceNumber; b++)
+                for (int b = 0; b <= ex; b++) // A boost for each bounce so far
                 {
-                    projCount += b * wepRef.bounceDamageBoost;
+                    projCount += wepRef.bounceDamageBoost;
                 }
             }
         }

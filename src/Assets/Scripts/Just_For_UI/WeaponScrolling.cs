@@ -17,7 +17,7 @@ public class WeaponScrolling : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        scrollAmount = GameControl.gc.GetComponent<SaveInfo>().treeXP.ToArray().Length * 36 * Time.deltaTime; // Speed at which it scrolls
+        scrollAmount = GameControl.gc.GetComponent<SaveInfo>().treeXP.ToArray().Length * 36; // Speed at which it scrolls, per second
         scrollLimit = GameControl.gc.GetComponent<SaveInfo>().treeXP.ToArray().Length * 120; // As the weapon trees get created, it will get longer.
     }
 
@@ -42,20 +42,20 @@ public class WeaponScrolling : MonoBehaviour
     {
         if (scrollingLeft) // Because I want the arrows to look depressed when "activated", these commands are separate from the scrolling wheel ones.
         {
-            treeParent.transform.position = new Vector3(treeParent.transform.position.x + scrollAmount, 0, 0);
+            treeParent.transform.position = new Vector3(treeParent.transform.position.x + scrollAmount * Time.deltaTime, 0, 0);
         }
         else if (scrollingRight)
         {
-            treeParent.transform.position = new Vector3(treeParent.transform.position.x - scrollAmount, 0, 0);
+            treeParent.transform.position = new Vector3(treeParent.transform.position.x - scrollAmount * Time.deltaTime, 0, 0);
         }
 
         if (Input.mouseScrollDelta.y < 0) // To the left is negative, so we move the x axis positively.
         {
-            treeParent.transform.position = new Vector3(treeParent.transform.position.x + (scrollAmount * 4), 0, 0);
+            treeParent.transform.position = new Vector3(treeParent.transform.position.x + (scrollAmount * 4 * Time.deltaTime), 0, 0);
         }
         else if (Input.mouseScrollDelta.y > 0)
         {
-            treeParent.transform.position = new Vector3(treeParent.transform.position.x - (scrollAmount * 4), 0, 0);
+            treeParent.transform.position = new Vector3(treeParent.transform.position.x - (scrollAmount * 4 * Time.deltaTime), 0, 0);
         }
 
         treeParent.transform.localPosition = new Vector3(Mathf.Clamp(treeParent.transform.localPosition.x, -scrollLimit, 0), 0, 0); // Clamps to only official trees.

@@ -25,11 +25,11 @@ public class WeaponTree : MonoBehaviour
             {
                 weapons.Add(w);
             }
-            else if (tree < 100 && w.name.Contains("[0" + tree))
+            else if (tree >= 10 && tree < 100 && w.name.Contains("[0" + tree))
             {
                 weapons.Add(w);
             }
-            else if (w.name.Contains("[" + tree))
+            else if (tree >= 100 && w.name.Contains("[" + tree))
             {
                 weapons.Add(w);
             }

@@ -133,7 +133,7 @@ public class CameraControl : MonoBehaviour {
                 }
             }
 
-            if (Physics.Raycast(transform.position, (cameraTP.position - transform.position).normalized, out cameraInfo, 6f, LayerMask.NameToLayer("Tonk"))) {
+            if (Physics.Raycast(transform.position, (cameraTP.position - transform.position).normalized, out cameraInfo, 6f, ~(1 << LayerMask.NameToLayer("Tonk")))) {
                 Debug.DrawRay(transform.position, (cameraTP.position - transform.position).normalized * 6f, Color.red, Time.deltaTime);
                 if (Vector3.Distance(transform.position, cameraInfo.point) < targetCameraDistance && Vector3.Distance(transform.position, cameraInfo.point) > 2f) {
                     tank.cameraThirdPerson.transform.position = Vector3.MoveTowards(cameraInfo.point, transform.position, 0.5f);

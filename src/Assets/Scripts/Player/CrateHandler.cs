@@ -37,7 +37,8 @@ public class CrateHandler : MonoBehaviour {
         Destroy(GetComponent<BoxCollider>());
 
         GetComponent<ParticleSystem>().Emit(50);
-        for (int i = 0; i < Random.Range(1, 4); i++) {
+        int drops = Random.Range(1, 4);
+        for (int i = 0; i < drops; i++) {
             int r = Random.Range(1, 11);
             if (crateType == CrateType.Wooden) {
                 if (r < 9) { //80%
