@@ -679,7 +679,7 @@ public class GameControl : MonoBehaviour
         float acModifier = 0;
         float rlModifier = 0;
         float trModifier = 0;
-        float acceleratonModifier = 0;
+        float accelerationModifier = 0;
         float maxSpeedModifier = 0;
         float turnModifier = 0;
 
@@ -692,7 +692,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += 0f;
+            accelerationModifier += 0f;
             maxSpeedModifier += 0;
             turnModifier += 0;
             tank.totalMass += 170;
@@ -707,7 +707,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += -0.15f;
+            accelerationModifier += -0.15f;
             maxSpeedModifier += -0.15f;
             turnModifier += 0f;
             tank.totalMass += 170;
@@ -722,7 +722,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += 0.1f;
+            accelerationModifier += 0.1f;
             maxSpeedModifier += 0.1f;
             turnModifier += 0;
             tank.totalMass += 100;
@@ -737,7 +737,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += 0f;
+            accelerationModifier += 0f;
             maxSpeedModifier += 0;
             turnModifier += 0;
             tank.totalMass += 80;
@@ -752,7 +752,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += -0.1f;
+            accelerationModifier += -0.1f;
             maxSpeedModifier += -0.1f;
             turnModifier += -15;
             tank.totalMass += 80;
@@ -767,7 +767,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += 0.1f;
+            accelerationModifier += 0.1f;
             maxSpeedModifier += 0.1f;
             turnModifier += 0;
             tank.totalMass = tank.totalMass;
@@ -782,7 +782,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += 0f;
+            accelerationModifier += 0f;
             maxSpeedModifier += 0;
             turnModifier += 0;
             tank.totalMass += 200;
@@ -797,7 +797,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += -0.2f;
+            accelerationModifier += -0.2f;
             maxSpeedModifier += -0.2f;
             turnModifier += 0;
             tank.totalMass += 510;
@@ -812,7 +812,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += 0.3f;
+            accelerationModifier += 0.3f;
             maxSpeedModifier += 0.3f;
             turnModifier += 0;
             tank.totalMass = tank.totalMass;
@@ -827,7 +827,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += 0f;
+            accelerationModifier += 0f;
             maxSpeedModifier += 0;
             turnModifier += 0;
             tank.totalMass += 200;
@@ -842,7 +842,7 @@ public class GameControl : MonoBehaviour
             acModifier += -10;
             rlModifier += 0f;
             trModifier += -0.5f;
-            acceleratonModifier += 0f;
+            accelerationModifier += 0f;
             maxSpeedModifier += 0f;
             turnModifier += 0;
             tank.totalMass += 40;
@@ -857,7 +857,7 @@ public class GameControl : MonoBehaviour
             acModifier += -5;
             rlModifier += -0.1f;
             trModifier += 0.1f;
-            acceleratonModifier += 0f;
+            accelerationModifier += 0f;
             maxSpeedModifier += 0f;
             turnModifier += 0;
             tank.totalMass += 150;
@@ -872,7 +872,7 @@ public class GameControl : MonoBehaviour
             acModifier += 0f;
             rlModifier += 0f;
             trModifier += 0f;
-            acceleratonModifier += 0f;
+            accelerationModifier += 0f;
             maxSpeedModifier += 0;
             turnModifier += 0;
             tank.totalMass = tank.totalMass;
@@ -887,7 +887,7 @@ public class GameControl : MonoBehaviour
             acModifier += 5;
             rlModifier += 0.1f;
             trModifier += 0f;
-            acceleratonModifier += 0f;
+            accelerationModifier += 0f;
             maxSpeedModifier += 0f;
             turnModifier += 0;
             tank.totalMass = tank.totalMass;
@@ -902,7 +902,7 @@ public class GameControl : MonoBehaviour
             acModifier += -5;
             rlModifier += -0.1f;
             trModifier += 0f;
-            acceleratonModifier += 0f;
+            accelerationModifier += 0f;
             maxSpeedModifier += 0f;
             turnModifier += 0;
         }
@@ -913,7 +913,7 @@ public class GameControl : MonoBehaviour
         acModifier += 0;
         rlModifier += 1;
         trModifier += 1;
-        acceleratonModifier += 1;
+        accelerationModifier += 1;
         maxSpeedModifier += 1;
         turnModifier += 0;
         tank.totalMass += 100;
@@ -936,7 +936,7 @@ public class GameControl : MonoBehaviour
         tank.accuracy += acModifier;
         tank.reloadSpeed *= rlModifier;
         tank.turretRotationRate *= trModifier;
-        tank.acceleration *= acceleratonModifier * 2;
+        tank.acceleration *= accelerationModifier * 2;
         tank.maxSpeed *= maxSpeedModifier;
         tank.turnRate += turnModifier;
 

@@ -123,7 +123,7 @@ public class Inventory : MonoBehaviour
     }
 
     //Throws a random selection of projectiles in the inventory
-    public void ResupplyWeapons(int amuontResupplied, int specificResupply = -1)
+    public void ResupplyWeapons(int amountResupplied, int specificResupply = -1)
     {
         if (GetComponent<AIHandler>() != null && GetComponent<AIHandler>().isAI)
         {
@@ -149,7 +149,7 @@ public class Inventory : MonoBehaviour
             tank.shotsUntilResupply = GameControl.shotsPerResupply;
 
             //Didn't want to go through the trouble of making this work together with the other SupplyWeapon call
-            SupplyWeapons(amuontResupplied);
+            SupplyWeapons(amountResupplied);
         }
     }
 

@@ -59,7 +59,7 @@ public class WeaponInfo : MonoBehaviour
 
     int DmgCalc(WeaponBasic wepRef, int calcStyle = 0) // calcStyle: 0 for average. 1 for min. 2 for max
     {
-        float projCount = 0f;
+        float totalDamage = 0f;
         float dmgScale;
 
         if (calcStyle == 0)
@@ -77,9 +77,9 @@ public class WeaponInfo : MonoBehaviour
 
         // Initial projectiles
 
-        projCount += (wepRef.damage + wepRef.damageRange * dmgScale) * wepRef.projectileCount * wepRef.volleyCount;
+        totalDamage += (wepRef.damage + wepRef.damageRange * dmgScale) * wepRef.projectileCount * wepRef.volleyCount;
 
-        projCount += (wepRef.DOTDamage + wepRef.DOTRange * dmgScale) * wepRef.DOTHits;
+        totalDamage += (wepRef.DOTDamage + wepRef.DOTRange * dmgScale) * wepRef.DOTHits;
 
         // Projectiles that occur after
 
@@ -87,11 +87,11 @@ public class WeaponInfo : MonoBehaviour
         {
             if (wepRef.explodeOnBounce)
             {
-                projCount += wepRef.damage + wepRef.damageRange * dmgScale; // Initial bounce
+                totalDamage += wepRef.damage + wepRef.damageRange * dmgScale; // Initial bounce
 
                 for (int b = 0; b <= ex; b++) // A boost for each bounce so far
                 {
-                    projCount += wepRef.bounceDamageBoost;
+                    totalDamage += wepRef.bounceDamageBoost;
                 }
             }
         }
@@ -119,7 +119,7 @@ public class WeaponInfo : MonoBehaviour
             splitDamage *= wepRef.splitNumber;
         }
 
-        projCount += splitDamage;
+        totalDamage += splitDamage;
 
         int calledDmg = 0;
 
@@ -136,9 +136,9 @@ public class WeaponInfo : MonoBehaviour
             calledDmg *= call.projectiles * call.volleys;
         }
 
-        projCount += calledDmg;
+        totalDamage += calledDmg;
 
-        return (int)Mathf.Round(projCount);
+        return (int)Mathf.Round(totalDamage);
     }
 
     int ProjCount(WeaponBasic wepRef) //We need the counts of total projectiles in the overall weapon.
