@@ -165,7 +165,7 @@ public class Inventory : MonoBehaviour
                 if (x <= 45)
                 {
                     lastWepTier = 1;
-                    int index = Random.Range(0, GameControl.WeaponTier1.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier1.Count);
 
                     if (GameControl.gc.GetComponent<SaveInfo>().weaponResearch[GameControl.FindWeaponNumber(GameControl.WeaponTier1[index])])
                     {
@@ -177,7 +177,7 @@ public class Inventory : MonoBehaviour
                 else if (x <= 70)
                 {
                     lastWepTier = 2;
-                    int index = Random.Range(0, GameControl.WeaponTier2.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier2.Count);
 
                     if (GameControl.gc.GetComponent<SaveInfo>().weaponResearch[GameControl.FindWeaponNumber(GameControl.WeaponTier2[index])])
                     {
@@ -189,7 +189,7 @@ public class Inventory : MonoBehaviour
                 else if (x <= 85)
                 {
                     lastWepTier = 3;
-                    int index = Random.Range(0, GameControl.WeaponTier3.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier3.Count);
 
                     if (GameControl.gc.GetComponent<SaveInfo>().weaponResearch[GameControl.FindWeaponNumber(GameControl.WeaponTier3[index])])
                     {
@@ -201,7 +201,7 @@ public class Inventory : MonoBehaviour
                 else if (x <= 95)
                 {
                     lastWepTier = 4;
-                    int index = Random.Range(0, GameControl.WeaponTier4.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier4.Count);
 
                     if (GameControl.gc.GetComponent<SaveInfo>().weaponResearch[GameControl.FindWeaponNumber(GameControl.WeaponTier4[index])])
                     {
@@ -213,7 +213,7 @@ public class Inventory : MonoBehaviour
                 else
                 {
                     lastWepTier = 5;
-                    int index = Random.Range(0, GameControl.WeaponTier5.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier5.Count);
 
                     if (GameControl.gc.GetComponent<SaveInfo>().weaponResearch[GameControl.FindWeaponNumber(GameControl.WeaponTier5[index])])
                     {
@@ -234,7 +234,7 @@ public class Inventory : MonoBehaviour
                 if (x <= 45)
                 {
                     lastWepTier = 1;
-                    int index = Random.Range(0, GameControl.WeaponTier1.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier1.Count);
 
                     lastWepNum = GameControl.FindWeaponNumber(GameControl.WeaponTier1[index]);
                     weaponCount--;
@@ -243,7 +243,7 @@ public class Inventory : MonoBehaviour
                 else if (x <= 70)
                 {
                     lastWepTier = 2;
-                    int index = Random.Range(0, GameControl.WeaponTier2.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier2.Count);
 
                     lastWepNum = GameControl.FindWeaponNumber(GameControl.WeaponTier2[index]);
                     weaponCount--;
@@ -252,7 +252,7 @@ public class Inventory : MonoBehaviour
                 else if (x <= 85)
                 {
                     lastWepTier = 3;
-                    int index = Random.Range(0, GameControl.WeaponTier3.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier3.Count);
 
                     lastWepNum = GameControl.FindWeaponNumber(GameControl.WeaponTier3[index]);
                     weaponCount--;
@@ -261,7 +261,7 @@ public class Inventory : MonoBehaviour
                 else if (x <= 95)
                 {
                     lastWepTier = 4;
-                    int index = Random.Range(0, GameControl.WeaponTier4.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier4.Count);
 
                     lastWepNum = GameControl.FindWeaponNumber(GameControl.WeaponTier4[index]);
                     weaponCount--;
@@ -270,7 +270,7 @@ public class Inventory : MonoBehaviour
                 else
                 {
                     lastWepTier = 5;
-                    int index = Random.Range(0, GameControl.WeaponTier5.ToArray().Length);
+                    int index = Random.Range(0, GameControl.WeaponTier5.Count);
 
                     lastWepNum = GameControl.FindWeaponNumber(GameControl.WeaponTier5[index]);
                     weaponCount--;
@@ -390,7 +390,7 @@ public class Inventory : MonoBehaviour
                 inventoryList.localPosition = new Vector3(inventoryList.localPosition.x, inventoryList.localPosition.y - 92.5f, inventoryList.localPosition.z);
             }
 
-            for (int i = 0; i < inventoryRows.ToArray().Length; i++)
+            for (int i = 0; i < inventoryRows.Count; i++)
             {
                 if (i == scrollPos || i == scrollPos + 1 || i == scrollPos + 2)
                 {

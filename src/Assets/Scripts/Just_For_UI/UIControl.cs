@@ -76,7 +76,7 @@ public class UIControl : MonoBehaviour
 
             // Weapon trees
 
-            for (int i = 1; i <= GameControl.gc.GetComponent<SaveInfo>().treeXP.ToArray().Length; i++)
+            for (int i = 1; i <= GameControl.gc.GetComponent<SaveInfo>().treeXP.Count; i++)
             {
                 GameObject newTree = Instantiate(weaponTree, treeParent.transform);
                 newTree.transform.localPosition = new Vector3(-110f + (145*(i-1)), 37f, 0f);
@@ -113,7 +113,7 @@ public class UIControl : MonoBehaviour
             distanceDif = Vector3.Distance(menuCamera.position, cameraPositions[(int)targetMenuPosition].position);
             rotationDif = Quaternion.Angle(menuCamera.rotation, cameraPositions[(int)targetMenuPosition].rotation);
 
-            Debug.Log("Menu selection " + (MenuPosition)System.Enum.Parse(typeof(MenuPosition), menuPos) + " pos " + cameraPositions[(int)targetMenuPosition]);
+            Debug.Log("Menu selection " + targetMenuPosition + " pos " + cameraPositions[(int)targetMenuPosition]);
         }
         catch (System.Exception)
         {

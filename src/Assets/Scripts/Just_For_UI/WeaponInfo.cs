@@ -100,22 +100,22 @@ public class WeaponInfo : MonoBehaviour
 
         if (wepRef.apexSplit || wepRef.apexShoot)
         {
-            for (int i = 0; i < wepRef.apexShootSplitObjects.ToArray().Length; i++)
+            for (int i = 0; i < wepRef.apexShootSplitObjects.Count; i++)
             {
                 splitDamage += DmgCalc(wepRef.apexShootSplitObjects[i].GetComponent<WeaponBasic>(), calcStyle);
             }
 
-            splitDamage /= wepRef.apexShootSplitObjects.ToArray().Length;
+            splitDamage /= wepRef.apexShootSplitObjects.Count;
             splitDamage *= wepRef.apexShootSplitCount;
         }
         else if (wepRef.onExplodeSplit)
         {
-            for (int i = 0; i < wepRef.splitObjects.ToArray().Length; i++)
+            for (int i = 0; i < wepRef.splitObjects.Count; i++)
             {
                 splitDamage += DmgCalc(wepRef.splitObjects[i].GetComponent<WeaponBasic>(), calcStyle);
             }
 
-            splitDamage /= wepRef.splitObjects.ToArray().Length;
+            splitDamage /= wepRef.splitObjects.Count;
             splitDamage *= wepRef.splitNumber;
         }
 
@@ -127,12 +127,12 @@ public class WeaponInfo : MonoBehaviour
         {
             CallWeaponStrike call = wepRef.GetComponent<CallWeaponStrike>();
 
-            for (int i = 0; i < call.calledProjectiles.ToArray().Length; i++)
+            for (int i = 0; i < call.calledProjectiles.Count; i++)
             {
                 calledDmg += DmgCalc(call.calledProjectiles[i].GetComponent<WeaponBasic>(), calcStyle);
             }
 
-            calledDmg /= call.calledProjectiles.ToArray().Length;
+            calledDmg /= call.calledProjectiles.Count;
             calledDmg *= call.projectiles * call.volleys;
         }
 
@@ -155,22 +155,22 @@ public class WeaponInfo : MonoBehaviour
 
         if (wepRef.apexSplit || wepRef.apexShoot)
         {
-            for (int i = 0; i < wepRef.apexShootSplitObjects.ToArray().Length; i++)
+            for (int i = 0; i < wepRef.apexShootSplitObjects.Count; i++)
             {
                 splitCount += ProjCount(wepRef.apexShootSplitObjects[i].GetComponent<WeaponBasic>());
             }
 
-            splitCount /= wepRef.apexShootSplitObjects.ToArray().Length;
+            splitCount /= wepRef.apexShootSplitObjects.Count;
             splitCount *= wepRef.apexShootSplitCount;
         }
         else if (wepRef.onExplodeSplit)
         {
-            for (int i = 0; i < wepRef.splitObjects.ToArray().Length; i++)
+            for (int i = 0; i < wepRef.splitObjects.Count; i++)
             {
                 splitCount += ProjCount(wepRef.splitObjects[i].GetComponent<WeaponBasic>());
             }
 
-            splitCount /= wepRef.splitObjects.ToArray().Length;
+            splitCount /= wepRef.splitObjects.Count;
             splitCount *= wepRef.splitNumber;
         }
 
@@ -182,12 +182,12 @@ public class WeaponInfo : MonoBehaviour
         {
             CallWeaponStrike call = wepRef.GetComponent<CallWeaponStrike>();
 
-            for (int i = 0; i < call.calledProjectiles.ToArray().Length; i++)
+            for (int i = 0; i < call.calledProjectiles.Count; i++)
             {
                 calledCount += ProjCount(call.calledProjectiles[i].GetComponent<WeaponBasic>());
             }
 
-            calledCount /= call.calledProjectiles.ToArray().Length;
+            calledCount /= call.calledProjectiles.Count;
             calledCount *= call.projectiles * call.volleys;
         }
 

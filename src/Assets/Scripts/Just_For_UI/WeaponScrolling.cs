@@ -17,8 +17,8 @@ public class WeaponScrolling : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        scrollAmount = GameControl.gc.GetComponent<SaveInfo>().treeXP.ToArray().Length * 36; // Speed at which it scrolls, per second
-        scrollLimit = GameControl.gc.GetComponent<SaveInfo>().treeXP.ToArray().Length * 120; // As the weapon trees get created, it will get longer.
+        scrollAmount = GameControl.gc.GetComponent<SaveInfo>().treeXP.Count * 36; // Speed at which it scrolls, per second
+        scrollLimit = GameControl.gc.GetComponent<SaveInfo>().treeXP.Count * 120; // As the weapon trees get created, it will get longer.
     }
 
     public void ScrollLeft()

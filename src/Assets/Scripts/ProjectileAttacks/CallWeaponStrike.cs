@@ -41,7 +41,7 @@ public class CallWeaponStrike : MonoBehaviour {
         for (int i = 0; i < volleys; i++) {
             for (int j = 0; j < projectiles; j++) {
 
-                GameObject projectile = calledProjectiles[Random.Range(0, calledProjectiles.ToArray().Length)];
+                GameObject projectile = calledProjectiles[Random.Range(0, calledProjectiles.Count)];
                 for (int k = 0; k < projectile.GetComponent<WeaponBasic>().volleyCount; k++) {
                     for (int l = 0; l < projectile.GetComponent<WeaponBasic>().projectileCount; l++) {
                         GameObject projectileObject = Instantiate(projectile);
