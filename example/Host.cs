@@ -25,16 +25,16 @@ public class Host
     public void Run(string line)
     {
         //A word in quotes may hold spaces
-        List<string> a = Regex.Matches(line, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToList();
-        if (a.Count == 0 || a[0].StartsWith("#")) { return; }
+        List<string> words = Regex.Matches(line, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToList();
+        if (words.Count == 0 || words[0].StartsWith("#")) { return; }
         if (!begun)
         {
             begun = true;
-            if (a[0] != "scene") { Load("Main Menu"); }
+            if (words[0] != "scene") { Load("Main Menu"); }
         }
         try
         {
-            Command(a);
+            Command(words);
         }
         catch (Exception e)
         {
@@ -49,53 +49,53 @@ public class Host
         Engine.Load();
     }
 
-    void Command(List<string> a)
+    void Command(List<string> words)
     {
-        switch (a[0])
+        switch (words[0])
         {
-            case "scene": Load(string.Join(" ", a.Skip(1))); break;
-            case "frames": Frames(int.Parse(a[1])); break;
-            case "wait": Frames((int)Math.Ceiling(Number(a[1]) / Time.deltaTime)); break;
-            case "key": Input.keysDown.Add(Enum.Parse<KeyCode>(a[1])); break;
-            case "release": Input.keysUp.Add(Enum.Parse<KeyCode>(a[1])); break;
-            case "mouse": Input.mouseDown[int.Parse(a[1])] = true; break;
-            case "mouseup": Input.mouseUp[int.Parse(a[1])] = true; break;
-            case "scroll": Input.mouseScrollDelta = new Vector2(0, Number(a[1])); break;
-            case "move": Input.axes["Mouse X"] = Number(a[1]); Input.axes["Mouse Y"] = Number(a[2]); break;
+            case "scene": Load(string.Join(" ", words.Skip(1))); break;
+            case "frames": Frames(int.Parse(words[1])); break;
+            case "wait": Frames((int)Math.Ceiling(Number(words[1]) / Time.deltaTime)); break;
+            case "key": Input.keysDown.Add(Enum.Parse<KeyCode>(words[1])); break;
+            case "release": Input.keysUp.Add(Enum.Parse<KeyCode>(words[1])); break;
+            case "mouse": Input.mouseDown[int.Parse(words[1])] = true; break;
+            case "mouseup": Input.mouseUp[int.Parse(words[1])] = true; break;
+            case "scroll": Input.mouseScrollDelta = new Vector2(0, Number(words[1])); break;
+            case "move": Input.axes["Mouse X"] = Number(words[1]); Input.axes["Mouse Y"] = Number(words[2]); break;
             case "point":
-                PointerEventData pointer = new PointerEventData { button = a[2] == "right" ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
+                PointerEventData pointer = new PointerEventData { button = words[2] == "right" ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
                 Input.mouseDown[(int)pointer.button] = true;
-                Find(a[1]).GetComponent<IPointerDownHandler>().OnPointerDown(pointer);
+                Find(words[1]).GetComponent<IPointerDownHandler>().OnPointerDown(pointer);
                 break;
             case "send":
-                (object target, Type type, string name) = Member(a[1], a[2]);
-                MethodInfo method = type.GetMethods(Members).First(m => m.Name == name && m.GetParameters().Length >= a.Count - 3);
-                object[] args = method.GetParameters().Select((p, i) => i + 3 < a.Count ? Parse(a.GetRange(i + 3, 1), p.ParameterType) : p.DefaultValue).ToArray();
+                (object target, Type type, string name) = Member(words[1], words[2]);
+                MethodInfo method = type.GetMethods(Members).First(m => m.Name == name && m.GetParameters().Length >= words.Count - 3);
+                object[] args = method.GetParameters().Select((p, i) => i + 3 < words.Count ? Parse(words.GetRange(i + 3, 1), p.ParameterType) : p.DefaultValue).ToArray();
                 method.Invoke(method.IsStatic ? null : target, args);
                 break;
             case "set":
-                (target, type, name) = Member(a[1], a[2]);
-                if (type.GetField(name, Members) is FieldInfo field) { field.SetValue(target, Parse(a.Skip(3).ToList(), field.FieldType)); }
-                else { PropertyInfo p = type.GetProperty(name, Members); p.SetValue(target, Parse(a.Skip(3).ToList(), p.PropertyType)); }
+                (target, type, name) = Member(words[1], words[2]);
+                if (type.GetField(name, Members) is FieldInfo field) { field.SetValue(target, Parse(words.Skip(3).ToList(), field.FieldType)); }
+                else { PropertyInfo p = type.GetProperty(name, Members); p.SetValue(target, Parse(words.Skip(3).ToList(), p.PropertyType)); }
                 break;
             case "get":
-                (target, type, name) = Member(a[1], a[2]);
+                (target, type, name) = Member(words[1], words[2]);
                 object value = type.GetField(name, Members) is FieldInfo f ? f.GetValue(target) : type.GetProperty(name, Members).GetValue(target);
-                Console.WriteLine(a[2] + " = " + Format(value));
+                Console.WriteLine(words[2] + " = " + Format(value));
                 break;
             case "add":
-                int cut = a[1].LastIndexOf('/');
-                GameObject go = Find(a[1], false) ?? Scenes.Obj(a[1].Substring(cut + 1), cut < 0 ? null : Find(a[1].Substring(0, cut)));
-                go.AddComponent(Type(a[2]));
+                int cut = words[1].LastIndexOf('/');
+                GameObject go = Find(words[1], false) ?? Scenes.Obj(words[1].Substring(cut + 1), cut < 0 ? null : Find(words[1].Substring(0, cut)));
+                go.AddComponent(Type(words[2]));
                 break;
             case "spawn":
-                Vector3 at = a.Count > 2 ? (Vector3)Parse(a.Skip(2).ToList(), typeof(Vector3)) : new Vector3();
-                UnityEngine.Object.Instantiate(Resources.Load(a[1]), at, Quaternion.identity);
+                Vector3 at = words.Count > 2 ? (Vector3)Parse(words.Skip(2).ToList(), typeof(Vector3)) : new Vector3();
+                UnityEngine.Object.Instantiate(Resources.Load(words[1]), at, Quaternion.identity);
                 break;
             case "screen":
                 foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects()) { Screen(root, root.name); }
                 break;
-            default: throw new ArgumentException("unknown command " + a[0]);
+            default: throw new ArgumentException("unknown command " + words[0]);
         }
     }
 
